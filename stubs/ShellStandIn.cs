@@ -175,9 +175,15 @@ namespace Microsoft.VisualStudio.Shell
 
             foreach (ProjectStandIn project in Projects)
             {
-                if (project.IsDocumentInProject(pszMkDocument, out pDocInProj, null, out pitemid) == S_OK && pDocInProj != 0)
+                uint itemid;
+
+                project.IsDocumentInProject(pszMkDocument, out pDocInProj, null, out itemid);
+
+                if (pDocInProj != 0)
                 {
                     ppUIH = project;
+
+                    pitemid = itemid;
 
                     break;
                 }
