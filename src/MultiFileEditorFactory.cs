@@ -381,6 +381,11 @@ namespace IBM.Profiler.Visualizer
             {
                 hr = OpenFileLinesDocument(mkDocument, pvHier, itemid, out secondDocument, out secondDocHierarchy,
                                            out secondDocItemid);
+
+                if (ErrorHandler.Failed(hr))
+                {
+                    return hr;
+                }
             }
 
 

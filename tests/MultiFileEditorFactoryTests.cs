@@ -153,6 +153,30 @@ namespace IBM.Profiler.Visualizer.Tests
             Assert.False(Transferred(history));
         }
 
+        /// <summary>
+        /// A shell whose external files manager has no project to place the history in.
+        /// </summary>
+        private sealed class NoExternalFilesShell : ShellStandIn, IVsExternalFilesManager
+        {
+            public new int GetExternalFilesProject(out IVsProject ppProject)
+            {
+                ppProject = null;
+                return VSConstants.S_OK;
+            }
+        }
+
+        [Fact]
+        public void HistoryThatCannotBePlacedInAProjectFailsTheEditor()
+        {
+            ShellStandIn noExternalFiles = new NoExternalFilesShell();
+            ((IVsPackage)new IBMSQLCaputureFileEditor()).SetSite(noExternalFiles);
+
+            Assert.Equal(VSConstants.E_UNEXPECTED, noExternalFiles.EditorFactories[typeof(MultiFileEditorFactory).GUID]
+                .CreateEditorInstance(VSConstants.CEF_OPENFILE, document, null, null, 0, IntPtr.Zero, out docView, out docData,
+                                      out caption, out cmdUI, out cdw));
+            Assert.Equal(IntPtr.Zero, docView);
+        }
+
         [Fact]
         public void BareFileNameFindsTheHistoryInTheTempFolder()
         {
