@@ -14,7 +14,7 @@ namespace IBM.Profiler.Visualizer.Tests
     public class MultiFileEditorFactoryTests : IDisposable
     {
         private readonly ShellStandIn shell = new ShellStandIn();
-        private readonly IVsEditorFactory factory;
+        private IVsEditorFactory factory;
         private readonly string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         private readonly string document;
         private readonly string history;
@@ -25,8 +25,7 @@ namespace IBM.Profiler.Visualizer.Tests
 
         public MultiFileEditorFactoryTests()
         {
-            ((IVsPackage)new IBMSQLCaputureFileEditor()).SetSite(shell);
-            factory = shell.EditorFactories[typeof(MultiFileEditorFactory).GUID];
+            factory = Site(shell);
             Directory.CreateDirectory(dir);
             document = Path.Combine(dir, "capture.sql");
             history = dir + "\\ClipboardHistory.txt";
@@ -36,6 +35,15 @@ namespace IBM.Profiler.Visualizer.Tests
         public void Dispose()
         {
             Directory.Delete(dir, true);
+        }
+
+        /// <summary>
+        /// Sites the package on the host and gives the factory that it registers.
+        /// </summary>
+        private static IVsEditorFactory Site(ShellStandIn host)
+        {
+            ((IVsPackage)new IBMSQLCaputureFileEditor()).SetSite(host);
+            return host.EditorFactories[typeof(MultiFileEditorFactory).GUID];
         }
 
         private int Create(uint flags, string path, IVsHierarchy hierarchy, uint itemid, IntPtr existing)
@@ -168,12 +176,9 @@ namespace IBM.Profiler.Visualizer.Tests
         [Fact]
         public void HistoryThatCannotBePlacedInAProjectFailsTheEditor()
         {
-            ShellStandIn noExternalFiles = new NoExternalFilesShell();
-            ((IVsPackage)new IBMSQLCaputureFileEditor()).SetSite(noExternalFiles);
+            factory = Site(new NoExternalFilesShell());
 
-            Assert.Equal(VSConstants.E_UNEXPECTED, noExternalFiles.EditorFactories[typeof(MultiFileEditorFactory).GUID]
-                .CreateEditorInstance(VSConstants.CEF_OPENFILE, document, null, null, 0, IntPtr.Zero, out docView, out docData,
-                                      out caption, out cmdUI, out cdw));
+            Assert.Equal(VSConstants.E_UNEXPECTED, Create(VSConstants.CEF_OPENFILE, document, null, 0, IntPtr.Zero));
             Assert.Equal(IntPtr.Zero, docView);
         }
 
