@@ -16,7 +16,6 @@ using IOleServiceProvider = Microsoft.VisualStudio.OLE.Interop.IServiceProvider;
 
 namespace IBM.Profiler.Visualizer
 {
-    // --- MultiFileEditorFactory -------------------------------------------------------
 
 
 
