@@ -45,12 +45,6 @@ namespace IBM.Profiler.Visualizer
         /// </summary>
         private const string HistoryFileName = "\\ClipboardHistory.txt";
 
-        /// <summary>
-        /// Hierarchy property set to true on the primary item when that item sits in the external
-        /// files project.
-        /// </summary>
-        private const int PrimaryDocumentPropertyId = -2075;
-
         private IBMSQLCaputureFileEditor package;
 
 
@@ -487,13 +481,11 @@ namespace IBM.Profiler.Visualizer
                 return VSConstants.E_UNEXPECTED;
             }
 
-            // The primary item is marked before the transfer, while it is still known to be in the
-            // external files project.
+            // The primary item is kept alive before the transfer, while it is still known to be in
+            // the external files project.
             if (Equals(primaryDocHierarchy, externalFilesProject))
             {
-                object propertyValue = true;
-
-                primaryDocHierarchy.SetProperty(primaryDocItemid, PrimaryDocumentPropertyId, propertyValue);
+                primaryDocHierarchy.SetProperty(primaryDocItemid, (int)__VSHPROPID2.VSHPROPID_KeepAliveDocument, true);
             }
 
             hr = externalFilesManager.TransferDocument(null, secondDocumentPath, null);

@@ -139,15 +139,15 @@ namespace IBM.Profiler.Visualizer.Tests
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
-        public void OnlyAPrimaryDocumentInTheExternalFilesProjectIsMarked(bool outsideASolution)
+        public void OnlyAPrimaryDocumentInTheExternalFilesProjectIsKeptAlive(bool outsideASolution)
         {
             ProjectStandIn project = outsideASolution ? shell.ExternalFilesProject : new ProjectStandIn();
             uint itemid = project.AddDocument(document);
-            object marked;
+            object keptAlive;
 
             Open(document, project, itemid);
-            project.GetProperty(itemid, -2075, out marked);
-            Assert.Equal(outsideASolution ? (object)true : null, marked);
+            project.GetProperty(itemid, (int)__VSHPROPID2.VSHPROPID_KeepAliveDocument, out keptAlive);
+            Assert.Equal(outsideASolution ? (object)true : null, keptAlive);
         }
 
         [Fact]
