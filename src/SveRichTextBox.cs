@@ -28,7 +28,7 @@ namespace IBM.Profiler.Visualizer
         }
         #endregion
 
-        #region Public Proeprties
+        #region Public Properties
 
         //Indicates if Click,DoubleClick,MouseDown,MouseUp, whould be filtered  //It can be set either in the designer or runtime
         public bool FilterMouseClickMessages
@@ -110,7 +110,7 @@ namespace IBM.Profiler.Visualizer
             base.Dispose(disposing);
         }
 
-        #region Intialize Control and Controlvents
+        #region Initialize Control and Control Events
         /// <summary>
         /// Required method for Designer support - do not modify 
         /// the contents of this method with the code editor.
